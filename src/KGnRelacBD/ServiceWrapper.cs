@@ -18,7 +18,7 @@ namespace KactusDiscovery
         /// <param name="valueB">Nombre del servicio</param>
         public ServiceWrapper(String valueA, String valueB)
         {
-            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), "net.tcp://" + valueA + "/" + valueB);
+            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport), "net.tcp://" + valueA + "/" + valueB);
             Channel = factory.CreateChannel();
         }
     }

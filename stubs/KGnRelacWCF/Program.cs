@@ -23,7 +23,7 @@ namespace KGnRelacWCF
         public static ServiceHost Abrir(String valueA, String valueB)
         {
             ServiceHost host = new ServiceHost(typeof(ServidorKGnRelac));
-            host.AddServiceEndpoint(typeof(IKGnRelacWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://" + valueA + "/" + valueB);
+            host.AddServiceEndpoint(typeof(IKGnRelacWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://" + valueA + "/" + valueB);
             host.Open();
             return (host);
         }
