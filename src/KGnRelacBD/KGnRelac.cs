@@ -10,7 +10,7 @@ namespace KGnRelacBD
     [Guid("ABF5E020-2536-4601-9A41-598113E6DBB2")]
     public interface IKGnRelac
     {
-        void Set_Appserver(String valueA, String valueB);
+        void Set_Appserver(String pStServidor, String pStServicio);
         int ProgramLogin(Object p_data_in, out Object p_data_out, out String p_txtError);
         int Generic(Object pDataIN, out Object pDataOUT);
         DateTime BuscarFechaServidor();
@@ -32,8 +32,8 @@ namespace KGnRelacBD
         private Object g_data_out;
         private String g_Txterror;
         private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
-        private string g_valueA;
-        private string g_valueB;
+        private string g_servidor;
+        private string g_servicio;
         public KGnRelac()
         {
         }
@@ -43,18 +43,18 @@ namespace KGnRelacBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);            
+            Set_Appserver(g_servidor, g_servicio);            
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw (new COMException(g_Txterror));
             }           
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStServicio)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            com = new ServiceWrapper<IKGnRelacWCF>(valueA, valueB).Channel;
+            g_servidor = pStServidor;
+            g_servicio = pStServicio;
+            com = new ServiceWrapper<IKGnRelacWCF>(pStServidor, pStServicio).Channel;
         }
 
         //**************************************************************************************

@@ -12,13 +12,13 @@ namespace KactusDiscovery
         public T Channel { get; private set; }
 
         /// <summary>
-        /// Abre el canal net.tcp://valueA/valueB
+        /// Abre el canal net.tcp://servidor/servicio
         /// </summary>
-        /// <param name="valueA">Servidor de aplicaciones, "host:puerto"</param>
-        /// <param name="valueB">Nombre del servicio</param>
-        public ServiceWrapper(String valueA, String valueB)
+        /// <param name="servidor">Servidor de aplicaciones, "host:puerto"</param>
+        /// <param name="servicio">Nombre del servicio</param>
+        public ServiceWrapper(String servidor, String servicio)
         {
-            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport), "net.tcp://" + valueA + "/" + valueB);
+            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport), "net.tcp://" + servidor + "/" + servicio);
             Channel = factory.CreateChannel();
         }
     }

@@ -18,22 +18,22 @@ namespace KGnRelacWCF
         private Object empresa;
 
         /// <summary>
-        /// Abre el servidor en net.tcp://valueA/valueB
+        /// Abre el servidor en net.tcp://servidor/servicio
         /// </summary>
-        public static ServiceHost Abrir(String valueA, String valueB)
+        public static ServiceHost Abrir(String servidor, String servicio)
         {
             ServiceHost host = new ServiceHost(typeof(ServidorKGnRelac));
-            host.AddServiceEndpoint(typeof(IKGnRelacWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://" + valueA + "/" + valueB);
+            host.AddServiceEndpoint(typeof(IKGnRelacWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://" + servidor + "/" + servicio);
             host.Open();
             return (host);
         }
 
         public static void Main(string[] args)
         {
-            string valueA = args.Length > 0 ? args[0] : "localhost:8523";
-            string valueB = args.Length > 1 ? args[1] : "KGnRelacWCF";
-            Abrir(valueA, valueB);
-            Console.WriteLine("Servidor de aplicaciones en net.tcp://" + valueA + "/" + valueB);
+            string servidor = args.Length > 0 ? args[0] : "localhost:8523";
+            string servicio = args.Length > 1 ? args[1] : "KGnRelacWCF";
+            Abrir(servidor, servicio);
+            Console.WriteLine("Servidor de aplicaciones en net.tcp://" + servidor + "/" + servicio);
             System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
         }
 
